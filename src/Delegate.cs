@@ -1,0 +1,8 @@
+/// <summary>
+/// Callback signatures for zero to three arguments, so callers pass handlers without declaring new
+/// delegate types.
+/// </summary>
+public delegate void Callback();
+public delegate void Callback<T>(T arg1);
+public delegate void Callback<T, U>(T arg1, U arg2);
+public delegate void Callback<T, U, V>(T arg1, U arg2, V arg3);
