@@ -2,9 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using PriveLio;				// for using wallet !
-using PriveLio.Context;
-using PriveLio.Common.Audio;
-using Constants;
 
 /// <summary>
 /// Popup shown when a level is cleared. It shows a gauge for progress within the current block of
@@ -88,6 +85,7 @@ public class ClearPopupHandler : MonoBehaviour , IPopupWnd, IHandlerBase
 	}
 	public void OnEnterPopup(object param) {
 		btnNextObj.SetActive(false);
+		iShow = true;
 		showNonUseTick = 0f;
 		imgPerfect.color = new Color(0,0,0,0);
 		onClickReward = false;
@@ -301,7 +299,7 @@ public class ClearPopupHandler : MonoBehaviour , IPopupWnd, IHandlerBase
 	
 	public void ShowNextButton() {
 		// Delays one second by method name. ShowNextButtonInternal shows the button only while the
-		// static iShow is true, and OnLeavePopup clears that flag.
+		// static iShow is true: OnEnterPopup sets that flag and OnLeavePopup clears it.
 		this.Invoke("ShowNextButtonInternal", 1.0f);
 	}
 	

@@ -2,9 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using PriveLio;				// for using wallet !
-using PriveLio.Context;
-using PriveLio.Common.Audio;
-using Constants;
 using System;
 
 /// <summary>

@@ -4,8 +4,6 @@ using UnityEngine;
 using JsonFx.Json;
 using PriveLio.Diagnostics;
 using PriveLio.Promotion;
-using P31SimpleJSON;
-using EventInfo = PriveLio.Promotion.EventInfo;
 
 
 namespace PriveLio.Promotion

@@ -251,8 +251,8 @@ namespace PriveLio.Promotion
         public enum WHEN
         {
             NONE = 0,
-            IN = 1,
-            OUT = 2
+            ZONE_ENTER = 1,
+            ZONE_EXIT = 2
         }
 
         public string Name { get; set; }
