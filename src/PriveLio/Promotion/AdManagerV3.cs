@@ -138,8 +138,9 @@ namespace PriveLio.Promotion
 			lastInterstitialTime = now;
 			TaskManager.DoSecondsAfter(() =>
 			{
+				// Loaded again a frame after closing, once the closed ad has been let go.
 				if (running && itr.IsLoaded)
-					itr.Show(name, null, (clicked, adapterName) => itr.Load(null));
+					itr.Show(name, null, (clicked, adapterName) => TaskManager.DoNextFrame(() => itr.Load(null), 1));
 			}, zone.Delay);
 		}
 
