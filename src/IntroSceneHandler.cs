@@ -3,7 +3,7 @@ using PriveLio;
 
 /// <summary>
 /// The intro scene. It shows the coin count and opens the daily reward wheel when a reward can be
-/// taken.
+/// taken, once a visit.
 /// </summary>
 public class IntroSceneHandler : MonoBehaviour, IGameScene
 {
@@ -11,10 +11,19 @@ public class IntroSceneHandler : MonoBehaviour, IGameScene
 
 	public tk2dTextMesh txtCoin;
 
+	// Set on entering; the wheel opens as soon as a reward can be taken, e.g. once a video has loaded.
+	bool dailyRewardPending;
+
 	public void OnEnterScene(object param) {
 		Instance = this;
 		InvalidateCoin();
-		if(Director.IsDailyRewardCondition()) {
+		dailyRewardPending = true;
+		Update();
+	}
+
+	void Update() {
+		if(dailyRewardPending && Director.IsDailyRewardCondition()) {
+			dailyRewardPending = false;
 			Scene.OpenPopup("DailyRewardPopup", null);
 		}
 	}

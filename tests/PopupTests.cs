@@ -61,6 +61,19 @@ public class PopupTests : GameTest
 	}
 
 	[Fact]
+	public void ReturningPlayerGetsTheWheelOnceAVisit() {
+		PlayerPrefs.SetInt("mostrun0", 5);
+		PlayerPrefs.SetInt("BMPlatform.launched", 1);
+		var world = Start();
+		Assert.True(world.Intro.gameObject.activeSelf);
+		Assert.True(world.DailyReward.gameObject.activeSelf);
+
+		Back();
+		Engine.Run(3);
+		Assert.False(world.DailyReward.gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void DailyRewardNeedsALoadedVideoAndADayWithoutReward() {
 		Assert.False(Director.IsDailyRewardCondition());
 		Start();
