@@ -154,6 +154,25 @@ public class AdTests : GameTest
 		Context.AdManager.ShowVideo("rewardad", (ok) => completed = ok, 0);
 		Assert.False(completed);
 		Assert.False(Banner.Default.IsVisible);
+
+		// Two videos on the one shared player: the one shown after the other took its ad answers
+		// its caller once, not again when the other's next ad closes.
+		var a = Video.Create("admob", "a", "none");
+		var b = Video.Create("admob", "b", "none");
+		a.Load(null);
+		b.Load(null);
+		Engine.Frame();
+		Assert.True(b.IsAvailable());
+		a.Show("rewardad", null);
+		Engine.Frame();
+		int answers = 0;
+		b.Show("rewardad", (ok) => answers++);
+		Engine.Frame();
+		a.Load(null);
+		Engine.Frame();
+		a.Show("rewardad", null);
+		Engine.Frame();
+		Assert.Equal(1, answers);
 	}
 
 	[Fact]

@@ -82,7 +82,7 @@ public class SocialTests : GameTest
 		SocialInfoReporter.ReportProgress(100f, "achievement_aries_pack_mastery", (ok) => progress = ok);
 
 		Assert.Null(score);
-		Assert.Equal(1200f, PlayerPrefs.GetFloat("sync_lb_leaderboard_high_score"));
+		Assert.Equal("1200", PlayerPrefs.GetString("sync_lb_leaderboard_high_score"));
 		Assert.Equal(100f, PlayerPrefs.GetFloat("sync_ac_achievement_aries_pack_mastery"));
 		Engine.Frame();
 		Assert.False(score);
@@ -92,14 +92,14 @@ public class SocialTests : GameTest
 	[Fact]
 	public void SignedInReportsClearTheParkedEntriesAndSyncResendsThem() {
 		var social = Social();
-		SocialInfoReporter.ReportScore(900, "leaderboard_high_score");
+		SocialInfoReporter.ReportScore(123456789, "leaderboard_high_score");
 		SocialInfoReporter.ReportProgress(50f, "achievement_leo_pack_mastery");
 		social.Authenticate(null);
 
 		SocialInfoReporter.SyncLeaderBoard();
 		SocialInfoReporter.SyncAchievements();
 
-		Assert.Contains("ReportScore leaderboard_high_score 900 signed in: True", Log);
+		Assert.Contains("ReportScore leaderboard_high_score 123456789 signed in: True", Log);
 		Assert.Contains("ReportProgress achievement_leo_pack_mastery 50 signed in: True", Log);
 		Assert.False(PlayerPrefs.HasKey("sync_lb_leaderboard_high_score"));
 		Assert.False(PlayerPrefs.HasKey("sync_ac_achievement_leo_pack_mastery"));

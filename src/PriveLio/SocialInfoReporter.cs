@@ -17,7 +17,7 @@ namespace PriveLio
 			var prefixKey = "sync_lb_" + key;
 			if( Social.localUser.authenticated == false )
 			{
-				PlayerPrefs.SetFloat( prefixKey, score );
+				PlayerPrefs.SetString( prefixKey, score.ToString() );
 				PlayerPrefs.Save();
 
 				TaskManager.DoNextFrame(
@@ -42,7 +42,7 @@ namespace PriveLio
 				}
 				else if( !success )
 				{
-					PlayerPrefs.SetFloat( prefixKey, score );
+					PlayerPrefs.SetString( prefixKey, score.ToString() );
 					PlayerPrefs.Save();
 				}
 				Platform.SafeCallback< bool >( callback, success );
@@ -62,7 +62,7 @@ namespace PriveLio
 				var prefixKey = "sync_lb_" + boardID;
 				if( PlayerPrefs.HasKey( prefixKey ) )
 				{
-					var score = ( long )PlayerPrefs.GetFloat( prefixKey );
+					var score = long.Parse( PlayerPrefs.GetString( prefixKey, ( ( long )PlayerPrefs.GetFloat( prefixKey ) ).ToString() ) );
 					ReportScore( score, boardID, ( success ) =>
 					{
 						if( success )
@@ -133,7 +133,7 @@ namespace PriveLio
 				var prefixKey = "sync_ac_" + achievementID;
 				if( PlayerPrefs.HasKey( prefixKey ) )
 				{
-					var progress = ( long )PlayerPrefs.GetFloat( prefixKey );
+					var progress = PlayerPrefs.GetFloat( prefixKey );
 					ReportProgress( progress, achievementID, ( success ) =>
 					{
 						if( success )

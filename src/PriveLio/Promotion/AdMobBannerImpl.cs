@@ -60,11 +60,12 @@ public class AdMobBannerImpl : Banner
 		}
 
 		// The lambda reads the field when it runs next frame, so it reaches the callback stored
-		// below unless a load event clears it first.
+		// below unless a load event clears it first; either one clears it, so it is called once.
 		if(status == Status.Loaded) {
 			// 이미 로드 되어 있는 경우
             TaskManager.DoNextFrame(()=>{
                 Platform.SafeCallback(loadedCallback, "success");
+                loadedCallback = null;
             }, 1);
 		}
 
@@ -136,7 +137,7 @@ public class AdMobBannerImpl : Banner
 			if(networkInConfig != "admob")
 				networkAdapterName = networkInConfig;
 			else{
-				networkAdapterName = admob.MediationAdapterClassName();
+				networkAdapterName = admob != null ? admob.MediationAdapterClassName() : null;
 				if(string.IsNullOrEmpty(networkAdapterName))
 					networkAdapterName = "unknown";
 			}

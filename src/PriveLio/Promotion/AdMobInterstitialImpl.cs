@@ -122,12 +122,13 @@ public class AdMobInterstitialImpl : Interstitial{
 	}
 
 	private void OnAdOpening(object sender, EventArgs parm) {
-		// Runs on the event's own thread.
-		if(shownCallback != null) {
-			shownCallback(networkAdapterName);
-			Debugger.Log("AdMobInterstitialImple.OnAdOpening");
-			shownCallback = null;
-		}
+		TaskManager.ExecuteOnMainThread(() =>{
+			if(shownCallback != null) {
+				shownCallback(networkAdapterName);
+				Debugger.Log("AdMobInterstitialImple.OnAdOpening");
+				shownCallback = null;
+			}
+		});
 	}
 
 	private void OnAdClosed(object sender, EventArgs parm) {

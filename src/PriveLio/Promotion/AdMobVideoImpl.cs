@@ -77,7 +77,8 @@ public class AdMobVideoImpl : Video {
 				if(adManagerCloseCallback != null) {
 					adManagerCloseCallback(false, false, networkAdapterName);
 				}
-				adManagerCloseCallback = null;
+				shownCallback = null;
+				rewardCallback = null;
 			}, 1);
 			return;
 		}
@@ -161,10 +162,12 @@ public class AdMobVideoImpl : Video {
 	private void OnAdOpening(object sender, EventArgs args) {
 		// AdMobVideo 의 이벤트 function "OnAdOpening" 이다.
 		Debugger.Log("AdMobVideoImpl.OnAdOpening");
-		if(shownCallback != null) {
-			shownCallback(networkAdapterName);
-			shownCallback = null;
-		}
+		TaskManager.ExecuteOnMainThread(()=> {
+			if(shownCallback != null) {
+				shownCallback(networkAdapterName);
+				shownCallback = null;
+			}
+		});
 	}
 
 	private void OnAdStarted(object sender, EventArgs args) {}

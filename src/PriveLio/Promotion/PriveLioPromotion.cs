@@ -447,8 +447,10 @@ namespace PriveLio.Promotion
         /// <returns></returns>
         public bool IsAvailable()
         {
-            // Only Init counts. Loaded, Loading and Failed all return false without asking the
-            // adapter.
+            // A loaded video asks the adapter. From Init a load is started first; Loading, Show
+            // and Failed return false without asking it.
+            if (status == Status.Loaded)
+                return IsAvailableImpl();
             if (status != Status.Init)
             {
                 Debugger.Log("Video.IsAvailable " + GetType().Name + " status is not Init : " + status);
