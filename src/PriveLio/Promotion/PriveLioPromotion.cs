@@ -115,8 +115,6 @@ namespace PriveLio.Promotion
 
                 if (loaded)
                 {
-                    var n = GetType().Name.Replace("InterstitialImpl", string.Empty);
-
                     // "loaded" is logged only for successful loads.
                     DWATTHelper.logEvent( "impression_v3", "loaded", string.Empty, networkAdapterName, AdManagerV3.AdType.INTERSTITIAL);
                     status = Status.Loaded;
@@ -146,8 +144,6 @@ namespace PriveLio.Promotion
         /// <param name="onClosed">광고가 닫힐때 호출됨<br/>(null 이면 무시)</param>
         public void Show(string zone, Action onShown, Action<bool, string> onClosed)
         {
-            var n = GetType().Name.Replace("InterstitialImpl", string.Empty);
-
             // Impression events run in this order: chance here, delay once the ad is shown, then
             // success or fail on close. Success means the ad was clicked, not merely shown.
             DWATTHelper.logEvent( "impression_v3", "chance", zone, networkAdapterName, AdManagerV3.AdType.INTERSTITIAL);
@@ -193,22 +189,22 @@ namespace PriveLio.Promotion
 
                       // Lifetime click total, written only when a click happens. Save flushes it
                       // at once.
-                      int cc = PlayerPrefs.GetInt("clickcount", 0);
+                      int clickCount = PlayerPrefs.GetInt("clickcount", 0);
                       if (clicked)
                       {
-                          cc++;
+                          clickCount++;
 
-                          PlayerPrefs.SetInt ("clickcount", cc);
+                          PlayerPrefs.SetInt ("clickcount", clickCount);
                           PlayerPrefs.Save ();
 
-                          string t = "af_ad_clicked";
-                          Dictionary<string, string> ep = new Dictionary<string, string>();
+                          string eventName = "af_ad_clicked";
+                          Dictionary<string, string> eventValues = new Dictionary<string, string>();
 
-                          ep.Add ("af_ad_type", "intersitial");
-                          ep.Add ("af_ad_network", adapterName);
-                          ep.Add("af_ad_zone", zone);
+                          eventValues.Add ("af_ad_type", "intersitial");
+                          eventValues.Add ("af_ad_network", adapterName);
+                          eventValues.Add("af_ad_zone", zone);
 
-                          AppsFlyer.trackRichEvent (t, ep);
+                          AppsFlyer.trackRichEvent (eventName, eventValues);
                       }
                   });
             }
@@ -396,8 +392,6 @@ namespace PriveLio.Promotion
         /// <param name="onClosed">광고가 닫힐때 호출됨<br/>(null 이면 무시)</param>
         public void Show(string zone, Action<bool> onClosed, int level = 0)
         {
-            var n = GetType().Name.Replace("VideoImpl", string.Empty);
-
             DWATTHelper.logEvent( "impression_v3", "chance", zone, networkAdapterName, AdManagerV3.AdType.VIDEO);
             Debug.Log( "name = " + networkInConfig + ", NetworkAdapterName : " + networkAdapterName );
             Debugger.Assert(status == Status.Loaded, GetType().Name + "] Video.Show status invalid : " + status);
@@ -427,15 +421,15 @@ namespace PriveLio.Promotion
 
                   if (clicked)
                   {
-                      string t = "af_ad_clicked";
-                      Dictionary<string, string> ep = new Dictionary<string, string>();
+                      string eventName = "af_ad_clicked";
+                      Dictionary<string, string> eventValues = new Dictionary<string, string>();
 
-                      ep.Add ("af_ad_type", "rewardvideo");
-                      ep.Add ("af_ad_network", adapterName);
+                      eventValues.Add ("af_ad_type", "rewardvideo");
+                      eventValues.Add ("af_ad_network", adapterName);
 
-                      ep.Add ("af_ad_zone", "rewardvideo");
+                      eventValues.Add ("af_ad_zone", "rewardvideo");
 
-                      AppsFlyer.trackRichEvent (t, ep);
+                      AppsFlyer.trackRichEvent (eventName, eventValues);
                   }
               }); // end of OnShow
 
