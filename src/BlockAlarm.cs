@@ -80,9 +80,9 @@ public static class BlockAlarm
             string text = System.String.Empty;
 
             if (rewardHas == 0)
-                text = System.String.Format("Get daily reward! It has just started!");
+                text = "Get daily reward! It has just started!";
             else if ((7 - rewardHas) == 1)
-                text = System.String.Format("Get daily reward! It ends today!");
+                text = "Get daily reward! It ends today!";
             else text = System.String.Format("Get daily reward! Only {0} days left!", (7 - rewardHas));
 
             Alarm.Register("RewardDaily", title, text, nextAlarmTime, false);
@@ -133,8 +133,7 @@ public static class BlockAlarm
     //n일 후 fire tick 값 전달
     static DateTime GetFireTickAfterDays(int days)
     {
-        DateTime current = DateTime.Now;
-        current = current.AddDays(days);
+        DateTime current = DateTime.Now.AddDays(days);
 
         // The date is kept and the time is reset to 18:00, so a call at 22:00 with days 1 fires at
         // 18:00 the next day.

@@ -63,8 +63,7 @@ public class Director : MonoBehaviour {
 		get {
 			// Stored inverted: 0 means on and 1 means off, so a missing key (default 1) reads as
 			// off. Tap is the only setting that starts off.
-			bool ret = PlayerPrefs.GetInt("tap", 1) == 0 ? true : false;
-			return ret;
+			return PlayerPrefs.GetInt("tap", 1) == 0;
 		}
 
 		set {
@@ -81,8 +80,7 @@ public class Director : MonoBehaviour {
 		get {
 			// Missing key defaults to 0, which reads as on. The same inverted 0/1 storage is used
 			// for bgm and sfx below.
-			bool ret = PlayerPrefs.GetInt("noti", 0) == 0 ? true : false;
-			return ret;
+			return PlayerPrefs.GetInt("noti", 0) == 0;
 		}
 
 		set {
@@ -96,8 +94,7 @@ public class Director : MonoBehaviour {
 	}
 	public static bool Bgm {
 		get {
-			bool ret = PlayerPrefs.GetInt("bgm", 0) == 0 ? true : false;
-			return ret;
+			return PlayerPrefs.GetInt("bgm", 0) == 0;
 		}
 		
 		set {
@@ -111,8 +108,7 @@ public class Director : MonoBehaviour {
 	}
 	public static bool Sound {
 		get {
-			bool ret = PlayerPrefs.GetInt("sfx", 0) == 0 ? true : false;
-			return ret;
+			return PlayerPrefs.GetInt("sfx", 0) == 0;
 		}
 		
 		set {
@@ -133,13 +129,11 @@ public class Director : MonoBehaviour {
 		if(!Director.Sound)
 			return;
 		
-		AudioClip clip;
-		clip = Resources.Load(filename) as AudioClip;
+		AudioClip clip = Resources.Load(filename) as AudioClip;
 		GameObject soundPlayer = new GameObject();
 		soundPlayer.AddComponent<AudioSource>();
 		
-		AudioSource source;
-		source = soundPlayer.GetComponent<AudioSource>();
+		AudioSource source = soundPlayer.GetComponent<AudioSource>();
 		
 		source.clip = clip;
 		source.Play();
@@ -152,7 +146,7 @@ public class Director : MonoBehaviour {
 
 		Screen.fullScreen = false; // 재시작시 Screen fullscreen 확인이 뭔가 덜 초기화 되는거 같음.
 
-		float screenRap = (float)Screen.width/ (float)Screen.height;
+		float screenRap = (float)Screen.width / Screen.height;
 		
 		// 0.7 separates tall phones from wider screens. For example, 5:4 gives 0.8, which uses the
 		// larger orthographic size of 6.
@@ -233,9 +227,7 @@ public class Director : MonoBehaviour {
 		if(PriveLio.Store.UncleBill.IsRich == false || PriveLio.Profile.IsAdTest ) // IsRich가 false거나 혹은 IsAdTest 디버그에선 IsRich = true로 광고 표시하지 않지만 강제로 광고기능 추가 
 		{
 			// 광고기능 가동됨.
-			string bannerID = string.Empty;
-
-			bannerID = "ca-app-pub-0000000000000000/0000000000";
+			string bannerID = "ca-app-pub-0000000000000000/0000000000";
 
 			Context.AdManager.Run();
 			ResumeAdManager.Initialize( this.gameObject , bannerID );
@@ -357,10 +349,9 @@ public class Director : MonoBehaviour {
 
 		startCall ++;
 
-		string currBloLevel = string.Empty;
 		// The pack is 1-based and zero-padded, and the level is zero-padded as given. For example,
 		// packIdx 0, "wood" and level 5 give "01_wood_05".
-		currBloLevel = string.Format("{0:D2}_{1}_{2:D2}", packIdx+1, packName, levelIdx) ;
+		string currBloLevel = string.Format("{0:D2}_{1}_{2:D2}", packIdx+1, packName, levelIdx) ;
 		
 		DWATTHelper.startStageEvent(currBloLevel);
 	}

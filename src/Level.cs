@@ -1,5 +1,3 @@
-using System;
-
 public class ViaColors2 {
 	public float fromx;
 	public float fromy;
@@ -121,7 +119,7 @@ public class Level
 		int center = sizey/2;
 		// Integer division on both sides: with sizey 9 and y from 1 to 4, center is 4 and (4+1)/2
 		// is 2, so sub is 2.
-		int sub = Convert.ToInt32(center - (maxy+miny)/2);
+		int sub = center - (maxy+miny)/2;
 		
 		normal = sub;
 		// Empty arrays leave the -1 and 1000 sentinels untouched, so no shift is applied, although

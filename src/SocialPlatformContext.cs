@@ -223,9 +223,7 @@ public class SocialPlatformContext : MonoBehaviour
 
 	public string GetSocialKey( string key )
 	{
-		var ret = key;
-		ret = ToGooglePlayGamesKey( key );
-		return ret;
+		return ToGooglePlayGamesKey( key );
 	}
 
 	/// <summary>
