@@ -13,26 +13,26 @@ public static class BlockAlarm
         // REWARD_START and REWARD_TIME are stored as DateTime.ToString() text in the device
         // culture and read back with DateTime.Parse, so both must be written and parsed under the
         // same culture.
-        string time = PlayerPrefs.GetString("REWARD_START", "NONE");
-        string time2 = PlayerPrefs.GetString("REWARD_TIME", "NONE");
+        string startTime = PlayerPrefs.GetString("REWARD_START", "NONE");
+        string rewardTime = PlayerPrefs.GetString("REWARD_TIME", "NONE");
         // The first call with no start stamp records now as the start of the seven-day window and
         // allows a claim.
-        if (time.Equals("NONE"))
+        if (startTime.Equals("NONE"))
         {
             PlayerPrefs.SetString("REWARD_START", System.DateTime.Now.ToString());
             PlayerPrefs.Save();
             return true;
         }
-        else if (time2.Equals("NONE")) return true;
+        else if (rewardTime.Equals("NONE")) return true;
         else
         {
-            DateTime lastTimeStamp = DateTime.Parse(time);
+            DateTime startTimeStamp = DateTime.Parse(startTime);
             // TimeSpan.Days counts whole days only, so a start 6 days 23 hours ago still passes;
             // the window closes once 7 full days have elapsed.
-            if ((DateTime.Now - lastTimeStamp).Days < 7)
+            if ((DateTime.Now - startTimeStamp).Days < 7)
             {
-                DateTime lastTimeStamp2 = DateTime.Parse(time2);
-                TimeSpan timeElapsed = DateTime.Now - lastTimeStamp2;
+                DateTime rewardTimeStamp = DateTime.Parse(rewardTime);
+                TimeSpan timeElapsed = DateTime.Now - rewardTimeStamp;
                 // A claim needs at least 24 hours since REWARD_TIME, not a new calendar day: a
                 // claim at 23:00 allows the next one only at 23:00 the following day.
                 if (timeElapsed.Days > 0)
@@ -116,12 +116,12 @@ public static class BlockAlarm
     {
         bool expired = false;
 
-        string time = PlayerPrefs.GetString("REWARD_START", "NONE");
-        if (time == "NONE") return false;
+        string startTime = PlayerPrefs.GetString("REWARD_START", "NONE");
+        if (startTime == "NONE") return false;
         else
         {
-            DateTime lastTimeStamp = DateTime.Parse(time);
-            if ((DateTime.Now - lastTimeStamp).Days >= 7)
+            DateTime startTimeStamp = DateTime.Parse(startTime);
+            if ((DateTime.Now - startTimeStamp).Days >= 7)
             {
                 expired = true;
             }

@@ -146,11 +146,11 @@ public class Director : MonoBehaviour {
 
 		Screen.fullScreen = false; // 재시작시 Screen fullscreen 확인이 뭔가 덜 초기화 되는거 같음.
 
-		float screenRap = (float)Screen.width / Screen.height;
+		float screenRatio = (float)Screen.width / Screen.height;
 		
 		// 0.7 separates tall phones from wider screens. For example, 5:4 gives 0.8, which uses the
 		// larger orthographic size of 6.
-		if(screenRap > 0.7f ) { // 5:4 = 0.8f;
+		if(screenRatio > 0.7f ) { // 5:4 = 0.8f;
 			cam.CameraSettings.orthographicSize = 6;
 		}
 		
@@ -351,9 +351,9 @@ public class Director : MonoBehaviour {
 
 		// The pack is 1-based and zero-padded, and the level is zero-padded as given. For example,
 		// packIdx 0, "wood" and level 5 give "01_wood_05".
-		string currBloLevel = string.Format("{0:D2}_{1}_{2:D2}", packIdx+1, packName, levelIdx) ;
+		string stage = string.Format("{0:D2}_{1}_{2:D2}", packIdx+1, packName, levelIdx) ;
 		
-		DWATTHelper.startStageEvent(currBloLevel);
+		DWATTHelper.startStageEvent(stage);
 	}
 
 	public static void EndStageEvent(bool state, int starCount = -1) {

@@ -116,13 +116,13 @@ public class SocialPlatformContext : MonoBehaviour
 			break;
         case PlatformID.GooglePlayGames:
 			{
-                var b = new GooglePlayGames.BasicApi.PlayGamesClientConfiguration.Builder();
+                var builder = new GooglePlayGames.BasicApi.PlayGamesClientConfiguration.Builder();
 				if( GpgsEnableSavedGames )
 				{
-					b.EnableSavedGames();
+					builder.EnableSavedGames();
 				}
 				
-				var config = b.Build();
+				var config = builder.Build();
 				// InitializeInstance must come before Activate for the configuration to take
 				// effect.
 				GooglePlayGames.PlayGamesPlatform.InitializeInstance( config );

@@ -166,13 +166,13 @@ namespace PriveLio.Promotion
 		{
 			var result = new List<Order>();
 			
-			foreach (var go in order)
+			foreach (var entry in order)
 			{
-				if (go.adType == typeFilter)
+				if (entry.adType == typeFilter)
 				{
-					if (networkFilter == null || go.adNetwork == networkFilter)
+					if (networkFilter == null || entry.adNetwork == networkFilter)
 					{
-						result.Add(go);
+						result.Add(entry);
 					}
 					
 				}
@@ -200,28 +200,28 @@ namespace PriveLio.Promotion
 			bool hasAdmobBanner = false;
 			bool hasAdmobInterstitial = false;
 			
-			foreach (var go in order)
+			foreach (var entry in order)
 			{
-				if (go.adType == AdManagerV3.AdType.BANNER )
+				if (entry.adType == AdManagerV3.AdType.BANNER )
 				{
-					if (go.adNetwork == "admob")
+					if (entry.adNetwork == "admob")
 					{
 						hasAdmobBanner = true;
 					}
 				}
-				if (go.adType == AdManagerV3.AdType.INTERSTITIAL )
+				if (entry.adType == AdManagerV3.AdType.INTERSTITIAL )
 				{
-					if (go.adNetwork == "admob")
+					if (entry.adNetwork == "admob")
 					{
 						hasAdmobInterstitial = true;
 					}
 				}
 
-				if (go.adType == AdManagerV3.AdType.VIDEO || go.adType == AdManagerV3.AdType.INTERSTITIAL)
+				if (entry.adType == AdManagerV3.AdType.VIDEO || entry.adType == AdManagerV3.AdType.INTERSTITIAL)
 				{
-					if (go.adNetwork == "admob")
+					if (entry.adNetwork == "admob")
 					{
-						if (go.placementID == string.Empty || go.placementID=="none")
+						if (entry.placementID == string.Empty || entry.placementID=="none")
 						{
 							return "Error: vungle placementID invalide!";
 						}
