@@ -39,10 +39,10 @@ public class CircleWaveControl : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Despite its name, this is an ease-out curve. The exact end step returns the end value,
-	/// because the formula only gets near it.
+	/// An exponential ease-out. The exact end step returns the end value, because the formula only
+	/// gets near it.
 	/// </summary>
-	public static float EXPONENTIAL_IN_OUT (float CurrentStep, float TotalSteps, float StartValue, float ValueChange) {
+	public static float EXPONENTIAL_OUT (float CurrentStep, float TotalSteps, float StartValue, float ValueChange) {
 		if (CurrentStep == TotalSteps) return StartValue + ValueChange;
 		return ValueChange * ( -Mathf.Pow(2, (-10 * CurrentStep / TotalSteps)) + 1 ) + StartValue;
 	}

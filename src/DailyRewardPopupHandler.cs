@@ -206,7 +206,7 @@ public class DailyRewardPopupHandler : MonoBehaviour , IPopupWnd, IHandlerBase
 		bool soundplay = false;
 		do {
 			tick += Time.deltaTime;
-			val = QuinticEaseOut(tick);
+			val = ExponentialEaseOut(tick);
 			angle = Mathf.Lerp(0, targetAngle, val);
 			if(val>0.8f && !soundplay) {
 				soundplay = true;
@@ -296,7 +296,7 @@ public class DailyRewardPopupHandler : MonoBehaviour , IPopupWnd, IHandlerBase
 	
 	}
 
-	public float QuinticEaseOut(float p) 
+	public float ExponentialEaseOut(float p) 
 	{
 		// Clamps exactly at 1 because 1 - 2^-10p never reaches 1. Frame steps usually pass 1 and
 		// give a value just under 1, so the loop also needs tick to go past 1 before it ends.
