@@ -51,8 +51,7 @@ namespace PriveLio.Promotion
 				}
 
 
-				var inst = new List<InterstitialZone>( allZoneArray);
-				zoneList = inst;
+				zoneList = new List<InterstitialZone>( allZoneArray);
 			}
 			catch (JsonDeserializationException ex)
 			{
